@@ -1,0 +1,145 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Sage.GoldInterop
+{
+	public class tsxUseCounter : IDisposable
+	{
+		static int LOCK_UNOPENED;
+		static int PATH_SIZE;
+		static int MAX_LOCKS;
+
+		private const int SEEK_SET = 0;
+		private const int SEEK_CUR = 1;
+		private const int LK_UNLCK = 0;
+		private const int LK_NBLCK = 2;
+
+		unsafe sbyte* m_szAbbr;
+		int m_nMaxUses;
+		UseStatusEnum m_eStat;
+		int m_lockHandle;
+
+    static tsxUseCounter()
+    {
+      MAX_LOCKS = 1000;
+      PATH_SIZE = 255;
+      LOCK_UNOPENED = -1;
+    }
+
+    void DisposeCore()
+    {
+      internal_Dispose();
+    }
+
+    public UseStatusEnum UseStatus
+    {
+      get{return m_eStat;}
+    }
+
+    public unsafe void internal_Dispose()
+    {
+      sbyte* abbr = m_szAbbr;
+      if (abbr != null)
+      {
+        Module1.bag(abbr);
+        m_szAbbr = null;
+      }
+
+      CloseLockFile();
+    }
+
+    public int MaxUses
+    {
+      get { return m_nMaxUses; }
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    public bool IsUseCountApplicable()
+    {
+      // A zero or negative limit means seats are not counted.
+      return (m_nMaxUses > 0);
+    }
+
+    public unsafe int CurrentUses
+    {
+      get
+      {
+        int iCount = 0;
+        int i;
+        int handle = m_lockHandle;
+
+        //	If we failed to open lock file, no uses are counted
+        if ((handle != -1) && (m_eStat != UseStatusEnum.USE_ERROR))
+        {
+          Module1._lseek(handle, 0, SEEK_SET);
+
+          for (i = 0; i < m_nMaxUses; ++i)
+          {
+            //  Is this lock in use? (i.e. already locked by someone else?)
+            int stat;
+            unsafe
+            {
+              // A failed non-blocking lock on this byte means another holder has it, so it counts
+              // as a used seat.
+              stat = Module1._locking(m_lockHandle, LK_NBLCK, 1);
+            }
+
+            if (stat == -1)
+              ++iCount;
+            else
+            {
+              //	We locked it, so release lock immediately.
+              unsafe
+              {
+                // Release at once so that probing never takes a seat itself.
+                Module1._locking(m_lockHandle, LK_UNLCK, 1);
+              }
+            }
+
+            unsafe
+            {
+              // Step one byte so that slot i is byte i; with m_nMaxUses 5, bytes 0 to 4 are
+              // probed.
+              Module1._lseek(m_lockHandle, 1, SEEK_CUR);
+            }
+
+            //	Just in case
+            if (i + 1 >= MAX_LOCKS) break;
+          }
+        }
+
+        return iCount;
+      }
+    }
+
+    public enum UseStatusEnum
+    {
+      USE_OK = 0,	//	OK, locked unique use
+      USE_LIMIT_EXCEEDED,		//	Too many uses
+      USE_ERROR		//	Bad init or run-time error
+    }
+
+    void CloseLockFile()
+    {
+      int handle = m_lockHandle;
+      if (handle != LOCK_UNOPENED)
+      {
+        Module1._close(handle);
+        // Reset so that a second dispose does not close the handle again.
+        m_lockHandle = LOCK_UNOPENED;
+      }
+    }
+
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+    {
+      if (disposing)
+        DisposeCore();
+    }
+
+    public void Dispose()
+    {
+      Dispose(true);
+      GC.SuppressFinalize(this);
+    }
+  }
+}
