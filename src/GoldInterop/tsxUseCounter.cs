@@ -26,6 +26,37 @@ namespace Sage.GoldInterop
       LOCK_UNOPENED = -1;
     }
 
+    public unsafe tsxUseCounter(string lockDir, string abbr, int maxUses)
+    {
+      m_szAbbr = (sbyte*)Marshal.StringToHGlobalAnsi(abbr);
+      m_nMaxUses = maxUses;
+      m_lockHandle = LOCK_UNOPENED;
+      m_eStat = UseStatusEnum.USE_OK;
+
+      if (!IsUseCountApplicable())
+        return;
+
+      //	One lock file a product; its byte i is seat i
+      string path = System.IO.Path.Combine(lockDir, abbr + ".lck");
+      if (path.Length > PATH_SIZE || (m_lockHandle = Module1._open(path)) == LOCK_UNOPENED)
+      {
+        m_eStat = UseStatusEnum.USE_ERROR;
+        return;
+      }
+
+      //	Take the first free seat and hold it until Dispose
+      m_eStat = UseStatusEnum.USE_LIMIT_EXCEEDED;
+      for (int i = 0; i < m_nMaxUses && i < MAX_LOCKS; ++i)
+      {
+        Module1._lseek(m_lockHandle, i, SEEK_SET);
+        if (Module1._locking(m_lockHandle, LK_NBLCK, 1) == 0)
+        {
+          m_eStat = UseStatusEnum.USE_OK;
+          break;
+        }
+      }
+    }
+
     void DisposeCore()
     {
       internal_Dispose();
