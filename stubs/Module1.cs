@@ -1,7 +1,7 @@
-// Stand-in for Module1, the C runtime calls (_open, _lseek, _locking, _close) and string free (bag)
-// of the native code that tsxUseCounter came from. The work is done by the machine's C library:
-// byte locks are open-file-description locks (F_OFD_SETLK), so two handles exclude each other in
-// one process as in two; a handle is also refused a byte it holds itself, as on Windows.
+// Stand-in for Module1, the C runtime calls (_open, _lseek, _locking, _close) of the native code
+// that tsxUseCounter came from. The work is done by the machine's C library: byte locks are
+// open-file-description locks (F_OFD_SETLK), so two handles exclude each other in one process as
+// in two; a handle is also refused a byte it holds itself, as on Windows.
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
@@ -48,7 +48,5 @@ namespace Sage.GoldInterop
         held.RemoveWhere(h => h.Item1 == handle);
       return close(handle);
     }
-
-    public static unsafe void bag(sbyte* p) => Marshal.FreeHGlobal((System.IntPtr)p);
   }
 }

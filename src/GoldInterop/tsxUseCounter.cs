@@ -69,10 +69,9 @@ namespace Sage.GoldInterop
 
     public unsafe void internal_Dispose()
     {
-      sbyte* abbr = m_szAbbr;
-      if (abbr != null)
+      if (m_szAbbr != null)
       {
-        Module1.bag(abbr);
+        Marshal.FreeHGlobal((IntPtr)m_szAbbr);
         m_szAbbr = null;
       }
 
