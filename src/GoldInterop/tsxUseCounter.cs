@@ -95,15 +95,13 @@ namespace Sage.GoldInterop
       get
       {
         int iCount = 0;
-        int i;
-        int handle = m_lockHandle;
 
         //	If we failed to open lock file, no uses are counted
-        if ((handle != -1) && (m_eStat != UseStatusEnum.USE_ERROR))
+        if ((m_lockHandle != LOCK_UNOPENED) && (m_eStat != UseStatusEnum.USE_ERROR))
         {
-          Module1._lseek(handle, 0, SEEK_SET);
+          Module1._lseek(m_lockHandle, 0, SEEK_SET);
 
-          for (i = 0; i < m_nMaxUses; ++i)
+          for (int i = 0; i < m_nMaxUses; ++i)
           {
             //  Is this lock in use? (i.e. already locked by someone else?)
             int stat;
@@ -151,10 +149,9 @@ namespace Sage.GoldInterop
 
     void CloseLockFile()
     {
-      int handle = m_lockHandle;
-      if (handle != LOCK_UNOPENED)
+      if (m_lockHandle != LOCK_UNOPENED)
       {
-        Module1._close(handle);
+        Module1._close(m_lockHandle);
         // Reset so that a second dispose does not close the handle again.
         m_lockHandle = LOCK_UNOPENED;
       }
