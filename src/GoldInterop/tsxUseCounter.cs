@@ -90,7 +90,7 @@ namespace Sage.GoldInterop
       return (m_nMaxUses > 0);
     }
 
-    public unsafe int CurrentUses
+    public int CurrentUses
     {
       get
       {
@@ -105,31 +105,22 @@ namespace Sage.GoldInterop
           {
             //  Is this lock in use? (i.e. already locked by someone else?)
             int stat;
-            unsafe
-            {
-              // A failed non-blocking lock on this byte means another holder has it, so it counts
-              // as a used seat.
-              stat = Module1._locking(m_lockHandle, LK_NBLCK, 1);
-            }
+            // A failed non-blocking lock on this byte means another holder has it, so it counts
+            // as a used seat.
+            stat = Module1._locking(m_lockHandle, LK_NBLCK, 1);
 
             if (stat == -1)
               ++iCount;
             else
             {
               //	We locked it, so release lock immediately.
-              unsafe
-              {
-                // Release at once so that probing never takes a seat itself.
-                Module1._locking(m_lockHandle, LK_UNLCK, 1);
-              }
+              // Release at once so that probing never takes a seat itself.
+              Module1._locking(m_lockHandle, LK_UNLCK, 1);
             }
 
-            unsafe
-            {
-              // Step one byte so that slot i is byte i; with m_nMaxUses 5, bytes 0 to 4 are
-              // probed.
-              Module1._lseek(m_lockHandle, 1, SEEK_CUR);
-            }
+            // Step one byte so that slot i is byte i; with m_nMaxUses 5, bytes 0 to 4 are
+            // probed.
+            Module1._lseek(m_lockHandle, 1, SEEK_CUR);
 
             //	Just in case
             if (i + 1 >= MAX_LOCKS) break;
